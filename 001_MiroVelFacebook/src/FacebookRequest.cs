@@ -14,9 +14,9 @@ namespace MiroVel.Facebook
 	{
 		/// <summary>
 		/// Every path given to the Create methods is appended to this base, so paths must be
-		/// relative and must not start with a slash.
+		/// relative and must not start with a slash. FACEBOOK_GRAPH_URL, when set, takes its place.
 		/// </summary>
-		private const string root = "https://graph.facebook.com/v2.0/";
+		private static string root { get { return Environment.GetEnvironmentVariable("FACEBOOK_GRAPH_URL") ?? "https://graph.facebook.com/v2.0/"; } }
 
 		/// <summary>
 		/// The amount of time that should need for a FacebookRequest to respond.

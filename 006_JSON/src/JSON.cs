@@ -6,7 +6,7 @@ using System.Text;
 using System.Linq;
 using System.Globalization;
 
-namespace JSON
+namespace MiroVel.Json
 {
     /// <summary>
     /// Represents a Json Array, which is really a C# List of Json values with functionality

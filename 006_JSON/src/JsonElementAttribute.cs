@@ -1,6 +1,6 @@
 using System;
 
-namespace JSON
+namespace MiroVel.Json
 {
     /// <summary>
     /// Only one attribute per property is allowed, and the property is mapped only when

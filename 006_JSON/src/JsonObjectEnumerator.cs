@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-namespace JSON
+namespace MiroVel.Json
 {
     internal class JsonObjectEnumerator : IEnumerator<KeyValuePair<string, object>>, IDisposable
     {

@@ -100,11 +100,11 @@ namespace MiroVel.Facebook.Graph
 		/// <summary>
 		/// Gets the app that the Post came from.
 		/// </summary>
-		public Application Aplication {
+		public NameIdPair Aplication {
 			get
 			{
 				if (data["application"] != null)
-					return new Application(data["application"] as JsonObject);
+					return new NameIdPair(data["application"] as JsonObject);
 				return null;
 			}
 		}

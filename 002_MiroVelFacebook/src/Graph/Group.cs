@@ -60,7 +60,7 @@ namespace MiroVel.Facebook.Graph
         ///<summary>The url for this group on Facebook. Could be null.</summary>
         public string Url {get{if (data["link"] != null) return (data["link"] as string); return null;}}
         ///<summary>The privacy enum for the group. Could be null.</summary>
-        public Privacy? GroupPrivacy {get{if (data["privacy"] != null) {switch (data["privacy"] as string) {case "OPEN" : return Privacy.Open; case "CLOSED" : return Privacy.Closed; case "SECRET" : return Privacy.Secret;} throw new FacebookException("Unknown enum value \"" + data["privacy"].ToString() + "\" for field \"privacy\"");} return null;}}
+        public OrganizationPrivacy? GroupPrivacy {get{if (data["privacy"] != null) {switch (data["privacy"] as string) {case "OPEN" : return OrganizationPrivacy.Open; case "CLOSED" : return OrganizationPrivacy.Closed; case "SECRET" : return OrganizationPrivacy.Secret;} throw new FacebookException("Unknown enum value \"" + data["privacy"].ToString() + "\" for field \"privacy\"");} return null;}}
         ///<summary>The url for the icon for the group. Could be null.</summary>
         public string IconUrl {get{if (data["icon"] != null) return (data["icon"] as string); return null;}}
         ///<summary>The DateTime when the group was last updated. Could be null.</summary>

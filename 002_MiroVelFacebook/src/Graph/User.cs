@@ -343,13 +343,13 @@ namespace MiroVel.Facebook.Graph
             return array;
         }
         
-        public static UserEvent[] GetEvents(string id, string accessToken)
+        public static Event[] GetEvents(string id, string accessToken)
         {
             var objs = Api.GetConnectionObjects(id, "events", accessToken);
-            var array = new UserEvent[objs.Count];
+            var array = new Event[objs.Count];
             for (int i = 0; i < array.Length; i++)
             {
-                array[i] = new UserEvent(objs[i]);
+                array[i] = new Event(objs[i]);
             }
             return array;
         }
@@ -508,7 +508,7 @@ namespace MiroVel.Facebook.Graph
         
         /// <summary>
         /// Puts access_token, name and message into the form arguments. It passes them, the path id
-        /// + "/albums" and Helper.getId to the returned FacebookRequest&lt;string&gt;, so the
+        /// + "/albums" and FacebookRequest.TransformFunctions.GetId to the returned FacebookRequest&lt;string&gt;, so the
         /// caller receives the request object rather than a result.
         /// </summary>
         public static FacebookRequest<string> CreateAlbum(string id, string accessToken, string name, string message)
@@ -518,7 +518,7 @@ namespace MiroVel.Facebook.Graph
             args["message"] = message;
             args["name"] = name;
             args["message"] = message;
-            return new FacebookRequest<string>(FacebookRequest.CreatePost(id + "/albums", args), Helper.getId);
+            return new FacebookRequest<string>(FacebookRequest.CreatePost(id + "/albums", args), FacebookRequest.TransformFunctions.GetId);
         }
         
         /// <summary>
@@ -530,19 +530,19 @@ namespace MiroVel.Facebook.Graph
             args["access_token"] = accessToken;
             args["subject"] = subject;
             args["message"] = message;
-            return new FacebookRequest<string>(FacebookRequest.CreatePost(id + "/notes", args), Helper.getId);
+            return new FacebookRequest<string>(FacebookRequest.CreatePost(id + "/notes", args), FacebookRequest.TransformFunctions.GetId);
         }
         
         /// <summary>
         /// A status update is posted to the id's "/feed" path with only the message and the token,
-        /// and it is given Helper.getId as in CreateAlbum.
+        /// and it is given FacebookRequest.TransformFunctions.GetId as in CreateAlbum.
         /// </summary>
         public static FacebookRequest<string> CreateStatus(string id, string accessToken, string message)
         {
             var args = new Dictionary<string, string>();
             args["access_token"] = accessToken;
             args["message"] = message;
-            return new FacebookRequest<string>(FacebookRequest.CreatePost(id + "/feed", args), Helper.getId);
+            return new FacebookRequest<string>(FacebookRequest.CreatePost(id + "/feed", args), FacebookRequest.TransformFunctions.GetId);
         }
     }
 }
