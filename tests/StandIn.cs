@@ -13,9 +13,9 @@ namespace MiroVel.Tests
     /// </summary>
     internal static class StandIn
     {
-        public const string Token = "token-ann";
-
         private static readonly GraphServer server = start();
+
+        public static readonly string Token = "token-ann";
 
         public static string Url
         {

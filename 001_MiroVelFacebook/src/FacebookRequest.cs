@@ -121,10 +121,8 @@ namespace MiroVel.Facebook
 				var writer = new MultipartWriter(stream, boundary);
 				foreach (var pair in data)
 				{
-					// Each part begins with CRLF? No: with "--boundary" and CRLF. The CRLF that
-					// ends the previous part's data comes from the string branch or, for bytes,
-					// from the next separator line never, so byte parts rely on the closing
-					// newline written after the loop.
+					// Each part begins with "--boundary" and CRLF, and its data ends with a CRLF, so
+					// the next boundary line is a delimiter.
 					writer.WriteSeperator().WriteBoundary().WriteNewline();
 					// Parts that are neither StringContent nor ByteArrayContent still get a
 					// boundary line but no headers or body.
@@ -143,12 +141,12 @@ namespace MiroVel.Facebook
 							.Write("Content-Disposition: form-data; filename=\"" + pair.Key + "\"").WriteNewline()
 							       .Write("Content-Type: image/jpeg").WriteNewline()
 							       .WriteNewline()
-							       .Write((pair.Value as ByteArrayContent).Bytes);
+							       .Write((pair.Value as ByteArrayContent).Bytes).WriteNewline();
 					}
 				}
-				// The closing delimiter is CRLF, "--boundary--", CRLF; an empty data dictionary
-				// produces only this delimiter.
-				writer.WriteNewline().WriteSeperator().WriteBoundary().WriteSeperator().WriteNewline();
+				// The closing delimiter is "--boundary--", CRLF, after the last part's own CRLF; an
+				// empty data dictionary produces only this delimiter.
+				writer.WriteSeperator().WriteBoundary().WriteSeperator().WriteNewline();
 			}
 
 			// Return the request
@@ -261,7 +259,7 @@ namespace MiroVel.Facebook
 							response = reader.ReadToEnd();
 
 					// Error bodies that parse as JSON become OAuthException or FacebookException;
-					// any FormatException while parsing rethrows the original WebException.
+					// a JsonException while parsing rethrows the original WebException.
 					try
 					{
 						// Try to extract an error from the reponse. If it succeeds, it has an error.
@@ -280,7 +278,7 @@ namespace MiroVel.Facebook
 						// Otherwise, it's a generic error.
 						throw new FacebookException(type + ": " + message, error);
 					}
-					catch (FormatException)
+					catch (JsonException)
 					{
 						// The error didn't have the expected format. Cough up the WebException.
 						throw error;

@@ -45,7 +45,7 @@ namespace MiroVel.Facebook.Graph
         ///<summary>The identifier to use when sending API calls. Returns null if no identifer was returned by Facebook.</summary>
         public string Id {get{if (data["id"] != null) return (data["id"] as string); return null;}}
         ///<summary>The author of the link shared. Note that there are two posible types, a User, or a Page. Returns null if no owner was set.</summary>
-        public string Owner {get{if (data["from"] != null) return (data["from"] as string); return null;}}
+        public NameIdPair Owner {get{if (data["from"] != null) return new NameIdPair(data["from"] as JsonObject); return null;}}
         ///<summary>The URL of the link shared. Returns null if no URL was set.</summary>
         public string SharedUrl {get{if (data["link"] != null) return (data["link"] as string); return null;}}
         ///<summary>The name of the link. Returns null if no name was set.</summary>
