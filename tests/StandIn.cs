@@ -22,6 +22,11 @@ namespace MiroVel.Tests
             get { return server.Url; }
         }
 
+        public static void Start()
+        {
+            GC.KeepAlive(server);
+        }
+
         private static GraphServer start()
         {
             var graph = new GraphServer(GraphServer.DefaultSeedPath);
