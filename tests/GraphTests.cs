@@ -59,7 +59,7 @@ namespace MiroVel.Tests
         }
 
         [Fact]
-        public void UnknownEnumTextThrows()
+        public void UnknownPrivacyTextThrows()
         {
             var id = User.CreateNote("me", token, "x", "y").GetResponse();
             FacebookRequest.CreatePost(id, new System.Collections.Generic.Dictionary<string, string> { { "access_token", token }, { "privacy", "open" } }).GetResponse();
@@ -129,6 +129,8 @@ namespace MiroVel.Tests
         {
             var link = new Link("400", token);
             Assert.Equal("http://sailing.example/tides", link.SharedUrl);
+            Assert.Equal("10", link.Owner.Id);
+            Assert.Equal("Ann Lee", link.Owner.Name);
             Assert.Equal("Useful link", link.Comments[0].Message);
             Assert.Equal("Useful link", Link.GetComments("400", token)[0].Message);
             Assert.Empty(Link.GetLikes("400", token));
@@ -144,14 +146,6 @@ namespace MiroVel.Tests
             Assert.Equal("Happy birthday", notification.Message);
             Assert.True(notification.IsUnread);
             Assert.Equal("Wall", notification.Application.Name);
-        }
-
-        [Fact]
-        public void LinkOwnerIsWhoSharedIt()
-        {
-            var owner = new Link("400", token).Owner;
-            Assert.Equal("10", owner.Id);
-            Assert.Equal("Ann Lee", owner.Name);
         }
 
         [Fact]
