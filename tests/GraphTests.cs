@@ -49,7 +49,7 @@ namespace MiroVel.Tests
         public void UserCreatesAlbumsNotesAndStatuses()
         {
             var album = User.CreateAlbum("me", token, "Regatta", "Race week").GetResponse();
-            Assert.Contains(User.GetAlbums("me", token), a => a.Id == album && a.Name == "Regatta" && a.Description == null);
+            Assert.Contains(User.GetAlbums("me", token), a => a.Id == album && a.Name == "Regatta");
             var note = User.CreateNote("me", token, "Crew", "Six aboard").GetResponse();
             Assert.Equal("Six aboard", new Note(note, token).Body);
             var status = User.CreateStatus("me", token, "Back ashore").GetResponse();

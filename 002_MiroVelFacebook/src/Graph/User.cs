@@ -508,8 +508,9 @@ namespace MiroVel.Facebook.Graph
         
         /// <summary>
         /// Puts access_token, name and message into the form arguments. It passes them, the path id
-        /// + "/albums" and FacebookRequest.TransformFunctions.GetId to the returned FacebookRequest&lt;string&gt;, so the
-        /// caller receives the request object rather than a result.
+        /// + "/albums" and FacebookRequest.TransformFunctions.GetId to the returned
+        /// FacebookRequest&lt;string&gt;, so the caller receives the request object rather than a
+        /// result.
         /// </summary>
         public static FacebookRequest<string> CreateAlbum(string id, string accessToken, string name, string message)
         {
