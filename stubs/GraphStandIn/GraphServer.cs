@@ -278,23 +278,24 @@ namespace GraphStandIn
             // The first delimiter may start the body without the CRLF before it.
             var data = Encoding.ASCII.GetBytes("\r\n").Concat(body).ToArray();
             var fields = new Dictionary<string, string>();
+            const string malformed = "Malformed multipart body.";
 
             int position = indexOf(data, delimiter, 0);
             while (true)
             {
                 if (position < 0)
-                    throw new GraphError("GraphMethodException", "Malformed multipart body.", 100);
+                    throw new GraphError("GraphMethodException", malformed, 100);
                 position += delimiter.Length;
                 if (position + 1 < data.Length && data[position] == '-' && data[position + 1] == '-')
                     break;
                 if (position + 1 >= data.Length || data[position] != '\r' || data[position + 1] != '\n')
-                    throw new GraphError("GraphMethodException", "Malformed multipart body.", 100);
+                    throw new GraphError("GraphMethodException", malformed, 100);
                 int next = indexOf(data, delimiter, position);
                 if (next < 0)
-                    throw new GraphError("GraphMethodException", "Malformed multipart body.", 100);
+                    throw new GraphError("GraphMethodException", malformed, 100);
                 int headerEnd = indexOf(data, Encoding.ASCII.GetBytes("\r\n\r\n"), position);
                 if (headerEnd < 0 || headerEnd > next)
-                    throw new GraphError("GraphMethodException", "Malformed multipart body.", 100);
+                    throw new GraphError("GraphMethodException", malformed, 100);
                 var headers = Encoding.UTF8.GetString(data, position + 2, headerEnd - position - 2);
                 var content = data.Skip(headerEnd + 4).Take(next - headerEnd - 4).ToArray();
                 var name = Regex.Match(headers, "\\bname=\"([^\"]*)\"");
@@ -359,10 +360,10 @@ namespace GraphStandIn
         {
             var match = Regex.Match(text, @"^\s*SELECT\s+(.+?)\s+FROM\s+(\w+)\s+WHERE\s+(.+?)\s*$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
             if (!match.Success)
-                throw new GraphError("GraphMethodException", "(#601) Parser error: unexpected query.", 601);
+                throw parserError("unexpected query.");
             var rows = tables[match.Groups[2].Value] as JArray;
             if (rows == null)
-                throw new GraphError("GraphMethodException", "(#601) Parser error: unknown table " + match.Groups[2].Value + ".", 601);
+                throw parserError("unknown table " + match.Groups[2].Value + ".");
             var columns = match.Groups[1].Value.Split(',').Select(c => c.Trim()).ToArray();
             var condition = new FqlCondition(match.Groups[3].Value, user);
 
@@ -375,6 +376,11 @@ namespace GraphStandIn
                 data.Add(selected);
             }
             return new JObject { { "data", data } }.ToString(Formatting.None);
+        }
+
+        private static GraphError parserError(string what)
+        {
+            return new GraphError("GraphMethodException", "(#601) Parser error: " + what, 601);
         }
 
         private class GraphError : Exception
@@ -410,13 +416,13 @@ namespace GraphStandIn
                 {
                     var match = tokenPattern.Match(text, index);
                     if (!match.Success || match.Index != index)
-                        throw new GraphError("GraphMethodException", "(#601) Parser error: unexpected '" + text.Substring(index).Trim() + "'.", 601);
+                        throw parserError("unexpected '" + text.Substring(index).Trim() + "'.");
                     tokens.Add(match.Groups[1].Value);
                     index += match.Length;
                 }
                 evaluate = or();
                 if (position != tokens.Count)
-                    throw new GraphError("GraphMethodException", "(#601) Parser error: unexpected '" + tokens[position] + "'.", 601);
+                    throw parserError("unexpected '" + tokens[position] + "'.");
             }
 
             public bool Matches(JObject row)
@@ -432,7 +438,7 @@ namespace GraphStandIn
             private string next()
             {
                 if (position >= tokens.Count)
-                    throw new GraphError("GraphMethodException", "(#601) Parser error: unexpected end of query.", 601);
+                    throw parserError("unexpected end of query.");
                 return tokens[position++];
             }
 
@@ -503,7 +509,7 @@ namespace GraphStandIn
                 {
                     var inner = or();
                     if (next() != ")")
-                        throw new GraphError("GraphMethodException", "(#601) Parser error: ')' expected.", 601);
+                        throw parserError("')' expected.");
                     return inner;
                 }
                 if (token.StartsWith("'"))
@@ -522,7 +528,7 @@ namespace GraphStandIn
                     case "me()": return row => user;
                 }
                 if (!Regex.IsMatch(token, @"^[A-Za-z_]\w*$"))
-                    throw new GraphError("GraphMethodException", "(#601) Parser error: unexpected '" + token + "'.", 601);
+                    throw parserError("unexpected '" + token + "'.");
                 return row => row[token] is JValue ? ((JValue)row[token]).Value : null;
             }
 
