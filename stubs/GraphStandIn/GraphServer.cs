@@ -151,7 +151,10 @@ namespace GraphStandIn
             if (request.HttpMethod == "POST" && path.Length == 2 && contentType.StartsWith("multipart/form-data"))
                 return upload(path, contentType, body);
             if (request.HttpMethod == "POST" && path.Length == 2)
-                return create(resolve(path[0], userOf(token, true)), path[1], form, userOf(token, true));
+            {
+                var user = userOf(token, true);
+                return create(resolve(path[0], user), path[1], form, user);
+            }
             if (request.HttpMethod == "POST" && path.Length == 1)
             {
                 var obj = objects[resolve(path[0], userOf(token, true))];
