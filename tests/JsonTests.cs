@@ -42,6 +42,15 @@ namespace MiroVel.Tests
             var again = new JsonObject(written.ToString());
             Assert.Equal("Ann", again["name"]);
             Assert.Equal(2, ((JsonArray)again["tags"])[1]);
+            written = new JsonObject();
+            written["words"] = new JsonArray("[\"red\",null]");
+            written["q\"k"] = "C:\\temp \"x\"\n";
+            written["ok"] = true;
+            again = new JsonObject(written.ToString());
+            Assert.Equal("red", ((JsonArray)again["words"])[0]);
+            Assert.Null(((JsonArray)again["words"])[1]);
+            Assert.Equal("C:\\temp \"x\"\n", again["q\"k"]);
+            Assert.Equal(true, again["ok"]);
 
             var person = new JsonObject("{\"first_name\":\"Ann\",\"Scores\":[3,4],\"Friend\":{\"first_name\":\"Bob\"}}").Deserialize<Person>();
             Assert.Equal("Ann", person.FirstName);
@@ -56,6 +65,8 @@ namespace MiroVel.Tests
         [InlineData("{\"a\":tru}")]
         [InlineData("{\"a\":[1}")]
         [InlineData("{\"a\":\"\\qxyz\"}")]
+        [InlineData("{\"a\"::1}")]
+        [InlineData("{\"a\":\"\\x\"}")]
         public void MalformedTextThrowsJsonException(string text)
         {
             Assert.Throws<JsonException>(() => new JsonObject(text));

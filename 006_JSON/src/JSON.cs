@@ -171,10 +171,7 @@ namespace MiroVel.Json
             toreturn += '[';
             for (int i = 0; i < _Objects.Count; i++)
             {
-                // Elements are written with their own ToString, so strings come out without quotes
-                // and a null element comes out as nothing. This output is not strict JSON the way
-                // JsonObject.ToString is.
-                toreturn += _Objects[i];
+                toreturn += JsonHelper.ToJsonString(_Objects[i]);
                 if (i != _Objects.Count - 1)
                     toreturn += ',';
             }
@@ -389,15 +386,9 @@ namespace MiroVel.Json
             int i = 0;
             foreach (KeyValuePair<string, object> entry in Entries)
             {
-                // Keys and string values are wrapped in quotes as they are, with no escaping. A
-                // quote or backslash inside them produces text that Parse cannot read back.
-                toreturn.Append(String.Format("\"{0}\":", entry.Key));
-                if (entry.Value == null)
-                    toreturn.Append("null");
-                else if (entry.Value.GetType() == typeof(string))
-                    toreturn.Append(String.Format("\"{0}\"", entry.Value));
-                else
-                    toreturn.Append(entry.Value.ToString());
+                // Keys are escaped like string values, so Parse reads the text back.
+                toreturn.Append(JsonHelper.ToJsonString(entry.Key) + ":");
+                toreturn.Append(JsonHelper.ToJsonString(entry.Value));
                 // Adds a comma after every entry except the last. With Count 3, commas follow i =
                 // 0 and i = 1.
                 if (i++ < Count - 1)
@@ -556,7 +547,7 @@ namespace MiroVel.Json
                                 i += 4;   
                             }
                             else
-                                throw new JsonException("Unknown escaped character starting at " + Input.Substring(i, 5));
+                                throw new JsonException("Unknown escaped character starting at " + Input.Substring(i, Math.Min(5, Input.Length - i)));
                             // Skips the escaped character, since the loop's own i++ only passes
                             // over the backslash.
                             i++;                                   
@@ -607,7 +598,7 @@ namespace MiroVel.Json
                     {
                         // A key is still waiting for its value, so this is a second ':'.
                         if (propname != string.Empty)
-                            throw new JsonException("Extra ':' at " + Input.Substring(i, 5));
+                            throw new JsonException("Extra ':' at " + Input.Substring(i, Math.Min(5, Input.Length - i)));
                         // A ':' with an empty buffer fails on buffer[0] with an index exception,
                         // not a JsonException.
                         if (buffer[0] != '\"' || buffer[buffer.Length - 1] != '\"')
@@ -709,6 +700,24 @@ namespace MiroVel.Json
             if (JsonString.ToLower() == "null")
                 return null;
             throw new JsonException(String.Format("Unknown value: \"{0}\"", JsonString));
+        }
+
+        /// <summary>
+        /// Writes one value as JSON: null, a quoted string with its backslashes, quotes, newlines,
+        /// carriage returns and tabs escaped, true or false, a number in the invariant culture, or a nested object or
+        /// array through its own ToString.
+        /// </summary>
+        internal static string ToJsonString(object Value)
+        {
+            if (Value == null)
+                return "null";
+            if (Value.GetType() == typeof(string))
+                return '"' + ((string)Value).Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\n", "\\n").Replace("\r", "\\r").Replace("\t", "\\t") + '"';
+            if (Value.GetType() == typeof(bool))
+                return (bool)Value ? "true" : "false";
+            if (Value is IFormattable)
+                return ((IFormattable)Value).ToString(null, CultureInfo.InvariantCulture);
+            return Value.ToString();
         }
 
         /// <summary>
