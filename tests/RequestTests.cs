@@ -41,6 +41,20 @@ namespace MiroVel.Tests
             Assert.True(get.HaveResponse);
             Assert.Throws<InvalidOperationException>(() => get.EndGetResponse());
 
+            // EndGetResponse inside the callback, for many posts in a row: their bodies are sent
+            // before BeginGetResponse, so a response can arrive before it returns.
+            for (int i = 0; i < 200; i++)
+            {
+                var status = User.CreateStatus("me", token, "Tack " + i);
+                string created = null;
+                object state = null;
+                done.Reset();
+                status.BeginGetResponse(result => { state = result.AsyncState; try { created = status.EndGetResponse(); } catch (Exception e) { created = e.ToString(); } done.Set(); }, i);
+                Assert.True(done.WaitOne(TimeSpan.FromSeconds(10)));
+                Assert.Equal(i, state);
+                Assert.Matches("^[0-9]+$", created);
+            }
+
             var id = FacebookRequest.TransformFunctions.GetId(FacebookRequest.CreatePost("me/notes",
                 new Dictionary<string, string> { { "access_token", token }, { "subject", "Old" } }).GetResponse());
             Assert.Equal("true", FacebookRequest.CreateDelete(id, token).GetResponse());

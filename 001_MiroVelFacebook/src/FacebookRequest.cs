@@ -215,8 +215,17 @@ namespace MiroVel.Facebook
 		{
 			// Calling this twice before EndGetResponse overwrites the stored result, and only the
 			// later one can then be ended.
-			requestAsyncResult = request.BeginGetResponse(callback, state);
-			return requestAsyncResult;
+			// The caller's callback runs through one of ours that stores the result first, so an
+			// EndGetResponse inside it works even when the response arrives before
+			// request.BeginGetResponse returns. The lock keeps our own store below from landing
+			// after such a callback has already ended the request.
+			lock (request)
+			{
+				var result = request.BeginGetResponse(callback == null ? null : (AsyncCallback)(r => { lock (request) requestAsyncResult = r; callback(r); }), state);
+				if (callback == null || !result.CompletedSynchronously)
+					requestAsyncResult = result;
+				return result;
+			}
 		}
 
 		/// <summary>
