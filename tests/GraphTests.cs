@@ -50,12 +50,14 @@ namespace MiroVel.Tests
         {
             var album = User.CreateAlbum("me", token, "Regatta", "Race week").GetResponse();
             Assert.Contains(User.GetAlbums("me", token), a => a.Id == album && a.Name == "Regatta");
+            Assert.Equal("Race week", new Album(album, token).Description);
             var note = User.CreateNote("me", token, "Crew", "Six aboard").GetResponse();
             Assert.Equal("Six aboard", new Note(note, token).Body);
             var status = User.CreateStatus("me", token, "Back ashore").GetResponse();
             var post = User.GetFeed("me", token).Single(p => p.Id == status);
             Assert.Equal("Back ashore", post.Message);
             Assert.Equal("Ann Lee", post.Owner.Name);
+            Assert.Equal("Back ashore", User.GetStatuses("me", token).Single(s => s.Id == status).Message);
         }
 
         [Fact]

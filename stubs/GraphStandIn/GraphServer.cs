@@ -257,16 +257,23 @@ namespace GraphStandIn
                 {"from", new JObject { { "name", objects[user]["name"] }, { "id", user } }},
                 {"created_time", DateTime.UtcNow.ToString("yyyy-MM-dd'T'HH:mm:ss", CultureInfo.InvariantCulture) + "+0000"}
             };
+            // The Graph API shows an album's message as its description.
             foreach (var field in fields.Where(f => f.Key != "access_token"))
-                obj[field.Key] = field.Value;
+                obj[connection == "albums" && field.Key == "message" ? "description" : field.Key] = field.Value;
             objects[(string)obj["id"]] = obj;
 
             var owner = objects[ownerId];
             if (owner["connections"] == null)
                 owner["connections"] = new JObject();
-            if (owner["connections"][connection] == null)
-                owner["connections"][connection] = new JArray();
-            ((JArray)owner["connections"][connection]).Add((string)obj["id"]);
+            // A post without a link to the token's own user's feed is a status update, which the
+            // Graph API also lists in the user's statuses and posts.
+            var lists = connection == "feed" && ownerId == user && !fields.ContainsKey("link") ? new[] { connection, "statuses", "posts" } : new[] { connection };
+            foreach (var list in lists)
+            {
+                if (owner["connections"][list] == null)
+                    owner["connections"][list] = new JArray();
+                ((JArray)owner["connections"][list]).Add((string)obj["id"]);
+            }
             return new JObject { { "id", obj["id"] } }.ToString(Formatting.None);
         }
 
