@@ -14,6 +14,8 @@ namespace MiroVel.Tests
             public List<int> Scores { get; set; }
             [JsonElement]
             public Person Friend { get; set; }
+            [JsonElement]
+            public float Height { get; set; }
         }
 
         [Fact]
@@ -51,11 +53,13 @@ namespace MiroVel.Tests
             Assert.Null(((JsonArray)again["words"])[1]);
             Assert.Equal("C:\\temp \"x\"\n", again["q\"k"]);
             Assert.Equal(true, again["ok"]);
+            Assert.Equal("{<br />&nbsp;&nbsp;&nbsp;&nbsp;&lt;b&gt;: \"&lt;i&gt;\"<br />}", new JsonObject("{\"<b>\":\"<i>\"}").ToHtmlString());
 
-            var person = new JsonObject("{\"first_name\":\"Ann\",\"Scores\":[3,4],\"Friend\":{\"first_name\":\"Bob\"}}").Deserialize<Person>();
+            var person = new JsonObject("{\"Height\":1.5,\"first_name\":\"Ann\",\"Scores\":[3,4],\"Friend\":{\"first_name\":\"Bob\"}}").Deserialize<Person>();
             Assert.Equal("Ann", person.FirstName);
             Assert.Equal(new List<int> { 3, 4 }, person.Scores);
             Assert.Equal("Bob", person.Friend.FirstName);
+            Assert.Equal(1.5f, person.Height);
             Assert.Equal(new List<int?> { 1, null }, new JsonArray("[1,null]").Deserialize<int?>());
         }
 

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Text;
 using System.Linq;
+using System.Net;
 using System.Globalization;
 
 namespace MiroVel.Json
@@ -287,8 +288,8 @@ namespace MiroVel.Json
                     if (propval != null)
                     {
                         // Nested objects become instances of the property's type. Any other value
-                        // is left as is and must match the property type exactly, because the
-                        // setter is invoked without conversion.
+                        // that is not already of the property's type, such as a double for a float
+                        // property, is converted to it, as JsonArray.Deserialize does.
                         if (propval.GetType() == typeof(JsonObject))
                         {
                             JsonObject obj = (JsonObject)propval;
@@ -311,6 +312,8 @@ namespace MiroVel.Json
                             MethodInfo generic = method.MakeGenericMethod(types);
                             propval = generic.Invoke(array, new object[] { RequireAttribute });
                         }
+                        else if (!property.PropertyType.IsInstanceOfType(propval))
+                            propval = Convert.ChangeType(propval, Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType, CultureInfo.InvariantCulture);
                     }
                     // A null value is passed straight through; a non-nullable value-type property
                     // fails here.
@@ -407,8 +410,8 @@ namespace MiroVel.Json
 
         /// <summary>
         /// Builds nested output recursively. Each level is indented by four &amp;nbsp; per Level,
-        /// and lines are split with &lt;br /&gt;. Keys are written without quotes, and text is not
-        /// HTML-encoded.
+        /// and lines are split with &lt;br /&gt;. Keys are written without quotes, and keys and
+        /// strings are HTML-encoded.
         /// </summary>
         private string HtmlString(int Level, object Item)
         {
@@ -425,7 +428,7 @@ namespace MiroVel.Json
                     List<string> keys = jo.Keys.ToList();
                     for (int i = 0; i < jo.Count; i++)
                     {
-                        toreturn += GetEmpryString(Level + 1) + keys[i] + ": ";
+                        toreturn += GetEmpryString(Level + 1) + WebUtility.HtmlEncode(keys[i]) + ": ";
                         toreturn += HtmlString(Level + 1, jo[keys[i]]);
                         if (i != jo.Count - 1)
                             toreturn += ",";
@@ -447,7 +450,7 @@ namespace MiroVel.Json
                     toreturn += GetEmpryString(Level) + "]";
                 }
                 else if (Item.GetType() == typeof(string))
-                    toreturn = '\"' + (string)Item + '\"';
+                    toreturn = '\"' + WebUtility.HtmlEncode((string)Item) + '\"';
                 else
                     toreturn = Item.ToString();
             }
@@ -685,9 +688,9 @@ namespace MiroVel.Json
             if (long.TryParse(JsonString, out l))
                 return l;
 
-            // Exponent forms without a '.', such as 1e5, are not matched here and end as unknown
-            // values.
-            if (JsonString.Contains('.'))
+            // Numbers with a fraction or an exponent, such as 1.5 or 1e5, are doubles; true and
+            // false hold an 'e' too but do not end in a digit.
+            if (JsonString.Contains('.') || (JsonString.IndexOfAny(new char[] { 'e', 'E' }) > 0 && char.IsDigit(JsonString[JsonString.Length - 1])))
                 return Convert.ToDouble(JsonString, CultureInfo.InvariantCulture);
 
             // true, false and null are accepted in any letter case.
