@@ -136,9 +136,9 @@ namespace MiroVel.Facebook
 					else if (pair.Value is ByteArrayContent)
 					{
 						// Byte parts are always labelled image/jpeg, whatever the bytes hold, and
-						// the key is sent as the filename rather than as a field name.
+						// the key is sent both as the field name and as the filename.
 						writer
-							.Write("Content-Disposition: form-data; filename=\"" + pair.Key + "\"").WriteNewline()
+							.Write("Content-Disposition: form-data; name=\"" + pair.Key + "\"; filename=\"" + pair.Key + "\"").WriteNewline()
 							       .Write("Content-Type: image/jpeg").WriteNewline()
 							       .WriteNewline()
 							       .Write((pair.Value as ByteArrayContent).Bytes).WriteNewline();
@@ -273,6 +273,8 @@ namespace MiroVel.Facebook
 					{
 						// Try to extract an error from the reponse. If it succeeds, it has an error.
 						var errorObj  = (new JsonObject(response)["error"] as JsonObject);
+						if (errorObj == null)
+							throw error;
 						var type      = errorObj["type"]    as string;
 						var message   = errorObj["message"] as string;
 
@@ -316,13 +318,11 @@ namespace MiroVel.Facebook
 			// Timeout counts only the wait for the response, not the body upload that happens in
 			// the Create methods.
 			var asyncResult = BeginGetResponse(null, null);
-			// The return value of WaitOne is ignored; HaveResponse is checked instead to decide
-			// whether the wait timed out.
-			asyncResult.AsyncWaitHandle.WaitOne(Timeout);
-
+			// WaitOne returns false only when the wait timed out; a request that failed early,
+			// with no response, is ended below so its WebException is thrown.
 			// On timeout the request is aborted before throwing, so the connection is not left
 			// open.
-			if (!request.HaveResponse)
+			if (!asyncResult.AsyncWaitHandle.WaitOne(Timeout))
 			{
 				request.Abort();
 				throw new TimeoutException("The Facebook server did not respond in time.");

@@ -309,7 +309,8 @@ namespace GraphStandIn
                 var headers = Encoding.UTF8.GetString(data, position + 2, headerEnd - position - 2);
                 var content = data.Skip(headerEnd + 4).Take(next - headerEnd - 4).ToArray();
                 var name = Regex.Match(headers, "\\bname=\"([^\"]*)\"");
-                if (Regex.IsMatch(headers, "filename=\""))
+                // A part without a field name is dropped, as form parsers do.
+                if (name.Success && Regex.IsMatch(headers, "filename=\""))
                     fields["source"] = "data:image/jpeg;base64," + Convert.ToBase64String(content);
                 else if (name.Success)
                     fields[name.Groups[1].Value] = Encoding.UTF8.GetString(content);

@@ -50,8 +50,10 @@ namespace MiroVel.Facebook.Fql
 
 
                 // For a table type named user this gives SELECT, the fields, FROM user WHERE, then
-                // the clause text; it reads whereEvaluator, so a Where call must have been visited
-                // first.
+                // the clause text; FQL needs the where clause, so a Where call must have been
+                // visited first.
+                if (this.whereEvaluator == null)
+                    throw new NotSupportedException("FQL requires exactly one [where] clause.");
                 return "SELECT " + fields + " FROM " + this.table.Name + " WHERE " + this.whereEvaluator.WhereClause;
             }
         }
