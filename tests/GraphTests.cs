@@ -28,6 +28,7 @@ namespace MiroVel.Tests
             var bob = new User("11");
             Assert.Equal(Gender.Male, bob.Gender);
             Assert.Equal(RelationshipStatus.Married, bob.RelationshipStatus);
+            Assert.Equal(RelationshipStatus.Seperated, new User("12").RelationshipStatus);
 
             Assert.Equal("Holiday", User.GetAlbums("10", token)[0].Name);
             Assert.Equal("Launch party", User.GetEvents("10", token)[0].Name);

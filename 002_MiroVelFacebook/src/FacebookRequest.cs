@@ -79,17 +79,17 @@ namespace MiroVel.Facebook
                     }
                     else if (pair.Value is ByteArrayContent)
                     {
-                        // Byte parts use the dictionary key as the file name and are always
-                        // labelled as JPEG.
-                        writer.Write("Content-Disposition: form-data; filename=\"" + pair.Key + "\"").WriteNewline();
+                        // Byte parts use the dictionary key as the field name and the file name,
+                        // and are always labelled as JPEG.
+                        writer.Write("Content-Disposition: form-data; name=\"" + pair.Key + "\"; filename=\"" + pair.Key + "\"").WriteNewline();
                         writer.Write("Content-Type: image/jpeg").WriteNewline();
                         writer.WriteNewline();
-                        writer.Write((pair.Value as ByteArrayContent).Bytes);
+                        writer.Write((pair.Value as ByteArrayContent).Bytes).WriteNewline();
                     }
                 }
-                // Closing delimiter: CRLF, "--", boundary, "--", CRLF, which ends the last part's
-                // content.
-                writer.WriteNewline().WriteSeperator().WriteBoundary().WriteSeperator().WriteNewline();
+                // Closing delimiter: "--", boundary, "--", CRLF, after the CRLF that ends the last
+                // part's content.
+                writer.WriteSeperator().WriteBoundary().WriteSeperator().WriteNewline();
             }
             finally
             {
@@ -151,6 +151,8 @@ namespace MiroVel.Facebook
                     // Error bodies are expected as {"error":{"type","message","code"}}; a body
                     // that is not JSON becomes a FacebookException with the raw text.
                     var errorResult = (new JsonObject(bodyText)["error"]) as JsonObject;
+                    if (errorResult == null)
+                        throw new FacebookException(bodyText, ex);
                     var errorType = errorResult["type"] as string;
                     var errorMessage = errorResult["message"] as string;
 
@@ -171,6 +173,10 @@ namespace MiroVel.Facebook
                 {
                     throw new FacebookException(bodyText, ex);
                 }
+                catch (JsonException)
+                {
+                    throw new FacebookException(bodyText, ex);
+                }
             }
             finally
             {
@@ -181,10 +187,9 @@ namespace MiroVel.Facebook
         public string GetResponse()
         {
             IAsyncResult result = BeginGetResponse(null, null);
-            result.AsyncWaitHandle.WaitOne(Timeout);
-            // A missing reply after the wait means timeout; the request is aborted so the pending
-            // call ends.
-            if (!request.HaveResponse)
+            // A wait that runs out means timeout; the request is aborted so the pending call ends.
+            // A request that failed early is ended below, which throws its WebException.
+            if (!result.AsyncWaitHandle.WaitOne(Timeout))
             {
                 request.Abort();
                 throw new TimeoutException("The Facebook server did not respond in time.");

@@ -37,8 +37,10 @@ namespace MiroVel.Facebook.Fql
                 select = selectEvaluator.Fields;
             }
 
-            // The WHERE part is always added, so a query without a Where call fails here instead
-            // of being sent.
+            // The WHERE part is always added, so a query without a Where call is refused here
+            // instead of being sent.
+            if (whereEvaluator == null)
+                throw new NotSupportedException("FQL requires exactly one [where] clause.");
             return "SELECT " + select + " FROM " + table.Name + " WHERE " + whereEvaluator.WhereClause;
         } }
 

@@ -107,8 +107,8 @@ namespace MiroVel.Facebook.Graph
         }
         
         /// <summary>
-        /// Passes the whole link value to LinkAttachment; if that value is a string rather than an
-        /// object, `as JsonObject` hands the wrapper null.
+        /// The link, name, caption and description are fields of the post itself, so the wrapper
+        /// reads them from the post's data.
         /// </summary>
         public LinkAttachment AttachedLink
         {
@@ -116,7 +116,7 @@ namespace MiroVel.Facebook.Graph
             {
                 if (data["link"] != null)
                 {
-                    return new LinkAttachment(data["link"] as JsonObject);
+                    return new LinkAttachment(data);
                 }
                 else
                 {

@@ -297,7 +297,7 @@ namespace MiroVel.Facebook.Graph
                             {
                                 return Graph.RelationshipStatus.Widowed;
                             }
-                        case "Seperated":
+                        case "Separated":
                             {
                                 return Graph.RelationshipStatus.Seperated;
                             }
