@@ -129,7 +129,8 @@ namespace MiroVel.Tests
         public void WebContextExchangesTheCodeForAToken()
         {
             StandIn.Start();
-            var context = new WebContext(request("http://apps.example/login", "code=login-code&state=1"), settings);
+            // The URL the dialog came back to: the one it was given, with the code added.
+            var context = new WebContext(request("http://apps.example/login?code=login-code&state=1", "code=login-code&state=1"), settings);
             Assert.Equal("Bob Stone", new User("me", context.AccessToken).Name);
 
             Assert.Throws<InvalidOperationException>(() => new WebContext(request("http://apps.example/login", "state=1"), settings));

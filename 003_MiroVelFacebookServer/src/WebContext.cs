@@ -1,9 +1,11 @@
 /*
  * Trades the code query parameter from the login redirect for an access token. It sends the app
- * id, the secret, the current request URL as redirect_uri, and the code to oauth/access_token.
+ * id, the secret, the current request URL without its code as redirect_uri, and the code to
+ * oauth/access_token.
  */
 using System;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using System.Web;
 
 namespace MiroVel.Facebook.Server
@@ -20,7 +22,9 @@ namespace MiroVel.Facebook.Server
             Dictionary<string, string> query = new Dictionary<string, string>();
             query["client_id"] = loginSettings.AppId;
             query["client_secret"] = loginSettings.AppSecret;
-            query["redirect_uri"] = httpContext.Request.Url.AbsoluteUri;
+            // The dialog came back to its redirect URL with the code added, so the code is taken
+            // off to send that same URL again, as the exchange requires.
+            query["redirect_uri"] = Regex.Replace(httpContext.Request.Url.AbsoluteUri, "(?<=[?&])code=[^&]*&|[?&]code=[^&]*$", "");
             query["code"] = httpContext.Request.QueryString["code"];
 
             FacebookRequest request = FacebookRequest.CreateGet("oauth/access_token", query);

@@ -5,6 +5,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using System.Web;
 
 using MiroVel.Json;
@@ -23,7 +24,9 @@ namespace MiroVel.Facebook.Server
             Dictionary<string, string> param = new Dictionary<string, string>();
             param["client_id"] = loginSettings.AppId;
             param["client_secret"] = loginSettings.AppSecret;
-            param["redirect_uri"] = httpContext.Request.Url.AbsoluteUri;
+            // The dialog came back to its redirect URL with the code added, so the code is taken
+            // off to send that same URL again, as the exchange requires.
+            param["redirect_uri"] = Regex.Replace(httpContext.Request.Url.AbsoluteUri, "(?<=[?&])code=[^&]*&|[?&]code=[^&]*$", "");
             param["code"] = httpContext.Request.QueryString["code"];
 
             FacebookRequest request = FacebookRequest.CreateGet("oauth/access_token", param);

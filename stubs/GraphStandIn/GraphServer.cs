@@ -338,15 +338,21 @@ namespace GraphStandIn
 
         private string exchangeCode(IDictionary<string, string> query)
         {
-            string clientId, clientSecret, code;
+            string clientId, clientSecret, code, redirectUri;
             query.TryGetValue("client_id", out clientId);
             query.TryGetValue("client_secret", out clientSecret);
             query.TryGetValue("code", out code);
+            query.TryGetValue("redirect_uri", out redirectUri);
             if (clientId != (string)app["id"] || clientSecret != (string)app["secret"])
                 throw new GraphError("OAuthException", "Error validating client secret.", 1);
-            var user = code == null ? null : (string)app["codes"][code];
-            if (user == null)
+            // Each code was given out for the redirect_uri of its login dialog, and only that one
+            // can exchange it.
+            var issued = code == null ? null : app["codes"][code];
+            if (issued == null)
                 throw new GraphError("OAuthException", "Invalid verification code format.", 100);
+            if (redirectUri != (string)issued["redirect_uri"])
+                throw new GraphError("OAuthException", "Error validating verification code. The redirect_uri differs from the one used in the OAuth dialog.", 100);
+            var user = (string)issued["user"];
 
             var token = "token-" + (nextId++).ToString(CultureInfo.InvariantCulture);
             tokens[token] = new JObject { { "user", user } };
