@@ -372,11 +372,11 @@ namespace MiroVel.Json
         public bool TryGetValue(string Key, out object Value) { return Entries.TryGetValue(Key, out Value); }
 
         /// <summary>
-        /// The casts only box the dictionary's struct enumerator. Both enumerators walk the entries
-        /// in the dictionary's order.
+        /// Both return the dictionary's struct enumerator, boxed, so they walk the entries in the
+        /// dictionary's order.
         /// </summary>
-        IEnumerator<KeyValuePair<string, object>> IEnumerable<KeyValuePair<string, object>>.GetEnumerator() { return (IEnumerator<KeyValuePair<string, object>>)Entries.GetEnumerator(); }
-        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return (System.Collections.IEnumerator)Entries.GetEnumerator(); } 
+        IEnumerator<KeyValuePair<string, object>> IEnumerable<KeyValuePair<string, object>>.GetEnumerator() { return Entries.GetEnumerator(); }
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return Entries.GetEnumerator(); } 
         #endregion
 
         /// <summary>
@@ -428,13 +428,13 @@ namespace MiroVel.Json
                     List<string> keys = jo.Keys.ToList();
                     for (int i = 0; i < jo.Count; i++)
                     {
-                        toreturn += GetEmpryString(Level + 1) + WebUtility.HtmlEncode(keys[i]) + ": ";
+                        toreturn += GetIndentString(Level + 1) + WebUtility.HtmlEncode(keys[i]) + ": ";
                         toreturn += HtmlString(Level + 1, jo[keys[i]]);
                         if (i != jo.Count - 1)
                             toreturn += ",";
                         toreturn += "<br />";
                     }
-                    toreturn += GetEmpryString(Level) + "}";
+                    toreturn += GetIndentString(Level) + "}";
                 }
                 else if (Item.GetType() == typeof(JsonArray))
                 {
@@ -442,12 +442,12 @@ namespace MiroVel.Json
                     JsonArray ja = (JsonArray)Item;
                     for (int i = 0; i < ja.Count; i++)
                     {
-                        toreturn += GetEmpryString(Level + 1) + HtmlString(Level + 1, ja[i]);
+                        toreturn += GetIndentString(Level + 1) + HtmlString(Level + 1, ja[i]);
                         if (i != ja.Count - 1)
                             toreturn += ",";
                         toreturn += "<br />";
                     }
-                    toreturn += GetEmpryString(Level) + "]";
+                    toreturn += GetIndentString(Level) + "]";
                 }
                 else if (Item.GetType() == typeof(string))
                     toreturn = '\"' + WebUtility.HtmlEncode((string)Item) + '\"';
@@ -456,7 +456,7 @@ namespace MiroVel.Json
             }
             return toreturn;
         }
-        private string GetEmpryString(int Level)
+        private string GetIndentString(int Level)
         {
             string toreturn = string.Empty;
             for (int i = 0; i < Level; i++)
