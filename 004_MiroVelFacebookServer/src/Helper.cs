@@ -1,6 +1,6 @@
 /*
  * Turns a signed request (a signature and a payload joined by a dot) into a verified JSON object,
- * and joins values into a comma list for URLs. ParseSignedRequest relies on Base64UrlDecode to
+ * and joins values into a comma list for URLs. ParseSignedRequest relies on Base64UrlToBase64 to
  * bring the received and the computed signature to the same padded base64 form before comparing
  * them.
  */
@@ -21,7 +21,7 @@ namespace MiroVel.Facebook.Server
         /// </summary>
         /// <param name="s"></param>
         /// <returns></returns>
-        public static string Base64UrlDecode(string s)
+        public static string Base64UrlToBase64(string s)
         {
             s = s.Replace('-', '+').Replace('_', '/')
                 .Trim();
@@ -52,7 +52,7 @@ namespace MiroVel.Facebook.Server
         public static JsonObject ParseSignedRequest(string SignedRequest, string AppSecret)
         {
             string[] parts = SignedRequest.Split('.');
-            string rawPayload = Base64Decode(Base64UrlDecode(parts[1]));
+            string rawPayload = Base64Decode(Base64UrlToBase64(parts[1]));
             JsonObject payload = new JsonObject(rawPayload);
 
             if (payload["algorithm"].ToString() != "HMAC-SHA256")
@@ -65,8 +65,8 @@ namespace MiroVel.Facebook.Server
             byte[] byteSignature = sha256.ComputeHash(Encoding.UTF8.GetBytes(parts[1]));
             // Standard base64 has no '-' or '_' and is already padded, so this call changes
             // nothing, but it puts both sides through the same step.
-            string signature = Base64UrlDecode(Convert.ToBase64String(byteSignature));
-            string signatureReceived = Base64UrlDecode(parts[0]);
+            string signature = Base64UrlToBase64(Convert.ToBase64String(byteSignature));
+            string signatureReceived = Base64UrlToBase64(parts[0]);
             sha256.Clear();
 
             if(signatureReceived != signature)
