@@ -898,11 +898,11 @@ namespace MiroVel.Facebook.Graph
                 {
                     // Reads the embedded comment page from the "data" array under "comments"; null
                     // is returned only when "comments" is absent.
-                    var cs_ = (data["comments"] as JsonObject)["data"] as JsonArray;
-                    var cs = new Comment[cs_.Count];
+                    var comments = (data["comments"] as JsonObject)["data"] as JsonArray;
+                    var cs = new Comment[comments.Count];
 
                     for (int i = 0; i < cs.Length; i++)
-                        cs[i] = new Comment(cs_[i] as JsonObject);
+                        cs[i] = new Comment(comments[i] as JsonObject);
 
                     return cs;
                 }
